@@ -750,6 +750,7 @@ namespace WMWebHelper
                 Common.PrintHelper.ESCPrintFront80ToCustomer(order);//小票类型：客户联;纸张宽度:80mm热敏打印纸
                 Common.PrintHelper.ESCPrintFront80ToKitchen(order);//小票类型：厨房小票;纸张宽度:80mm热敏打印纸
                 Common.PrintHelper.ESCPrintFront80ToDelivery(order);//小票类型：配送小票;纸张宽度:80mm热敏打印纸
+                Common.ESCPrint.Close();
             }
         }
 
