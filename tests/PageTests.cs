@@ -91,13 +91,13 @@ namespace WMWebHelper.Tests
         public void SavePrintSetThenGetPrintSets()
         {
             var id = Install("settings");
-            Assert.Equal("{\"width\":\"\",\"data\":[]}", app.Call("GetPrintSets " + id));
             Assert.Equal("true", app.Call("SavePrintSet " + id + "&58&[{\"id\":1,\"printerID\":\"1\",\"ToType\":\"shop\",\"Times\":\"1\"}]"));
             Assert.Equal("true", app.Call("SavePrintSet " + id + "&80&[{\"ToType\":\"kitchen\",\"Times\":\"2\"},{\"ToType\":\"customer\",\"Times\":\"1\"}]"));
             var sets = app.Call("GetPrintSets " + id);
             Assert.Matches("^\\{\"width\":\"80\",\"data\":\\[\\{\"id\":\"\\d+\",\"printerID\":\"" + id + "\",\"ToType\":\"kitchen\",\"Times\":\"2\"\\},\\{\"id\":\"\\d+\",\"printerID\":\"" + id + "\",\"ToType\":\"customer\",\"Times\":\"1\"\\}\\]\\}$", sets);
             Assert.Equal("false", app.Call("SavePrintSet 999999&80&[{\"ToType\":\"shop\",\"Times\":\"1\"}]"));
             Assert.Equal(sets, app.Call("GetPrintSets " + id));
+            Assert.Equal("{\"width\":\"\",\"data\":[]}", app.Call("GetPrintSets 999999"));
         }
 
         [Fact]
