@@ -110,40 +110,28 @@ namespace Common
             }
             text.Append(line);
             var customer = "姓名:" + order.name + "\n电话:" + order.mobile + "\n地址:" + order.address + "\n";
+            var priced = toType == "shop" || toType == "customer";
+            var kitchen = toType == "kitchen";
             if (toType == "delivery")
             {
                 text.Append(customer + line);
             }
-            if (toType == "kitchen")
-            {
-                text.Append(Large);
-            }
+            text.Append(kitchen ? Large : "");
             foreach (var item in order.detail ?? new List<OrderDetail>())
             {
-                if (toType == "kitchen")
-                {
-                    text.Append(Row(item.product_name, "x" + item.num, columns / 2));
-                }
-                else if (toType == "delivery")
-                {
-                    text.Append(Row(item.product_name, "x" + item.num, columns));
-                }
-                else
-                {
-                    text.Append(Row(item.product_name, "x" + item.num + "  " + item.price, columns));
-                }
+                text.Append(Row(item.product_name, "x" + item.num + (priced ? "  " + item.price : ""), kitchen ? columns / 2 : columns));
             }
             text.Append(Normal + line);
-            if (toType == "shop" || toType == "customer")
+            if (priced)
             {
                 text.Append(Row("包装费", order.pack_amt, columns) + Row("配送费", order.sendout_amt, columns) + Row("订单金额", order.order_amt, columns));
             }
-            if (toType != "kitchen")
+            if (!kitchen)
             {
                 text.Append(Row("实付", order.pay_amt, columns));
             }
-            text.Append((toType == "kitchen" ? Large : "") + "备注:" + order.memo + "\n" + Normal);
-            if (toType == "shop" || toType == "customer")
+            text.Append((kitchen ? Large : "") + "备注:" + order.memo + "\n" + Normal);
+            if (priced)
             {
                 text.Append(line + customer);
             }
@@ -160,12 +148,9 @@ namespace Common
         /// </summary>
         static string Row(string left, string right, int columns)
         {
-            var space = columns - GB18030.GetByteCount(left ?? "") - GB18030.GetByteCount(right ?? "");
-            if (space > 0)
-            {
-                return left + new string(' ', space) + right + "\n";
-            }
-            return left + "\n" + new string(' ', Math.Max(0, columns - GB18030.GetByteCount(right ?? ""))) + right + "\n";
+            var width = GB18030.GetByteCount(right ?? "");
+            var space = columns - GB18030.GetByteCount(left ?? "") - width;
+            return (space > 0 ? left + new string(' ', space) : left + "\n" + new string(' ', Math.Max(0, columns - width))) + right + "\n";
         }
 
         /// <summary>
