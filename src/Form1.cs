@@ -66,6 +66,7 @@ namespace WMWebHelper
                             Thread.Sleep(5000);
                         }
                     }));
+                    t.IsBackground = true;
                     t.Start();
                 });
             };
@@ -362,10 +363,12 @@ namespace WMWebHelper
                 try
                 {
                     RegistryKey R_local = Microsoft.Win32.Registry.LocalMachine;
-                    RegistryKey R_run = R_local.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
-                    // When the entry is absent GetValue returns null, the ToString call throws,
+                    RegistryKey R_run = R_local.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
+                    // When the key or the entry is absent GetValue or the ToString call throws,
                     // and the catch reports "-1" as not enabled.
-                    var redFiledata = R_run.GetValue("WMWebHelper").ToString().ToLower();
+                    var redFile = R_run.GetValue("WMWebHelper");
+                    R_run.Close();
+                    var redFiledata = redFile.ToString().ToLower();
                     if (redFiledata != "false")
                     {
                         e.SetReturnValue("1");
@@ -518,6 +521,7 @@ namespace WMWebHelper
                 // The new thread starts before older threads of the same kind are aborted, so a
                 // new alert never waits on the old one being torn down.
                 var thread = new Thread(PlayAudioNew);
+                thread.IsBackground = true;
                 thread.Start(url);
                 // Only "new" and "cancel" get their own list; any other kind string, including an
                 // empty one, is treated as a chase alert and goes into the urge list.
@@ -719,8 +723,9 @@ namespace WMWebHelper
                         }
                         catch
                         {
-                            // The first exception returns false at once, so printers after this
-                            // one in the list are not tried.
+                            // The first exception closes this printer and returns false at once,
+                            // so printers after this one in the list are not tried.
+                            Common.ESCPrint.Close();
                             return false;
                         }
                     }

@@ -53,6 +53,7 @@ namespace WMWebHelper.Tests
             Assert.True(SpinWait.SpinUntil(() => player.URL == "cancel.mp3", 5000));
             var newThread = Field<List<Thread>>("audioNewList").Single();
             var cancelThread = Field<List<Thread>>("audioCancelList").Single();
+            Assert.True(newThread.IsBackground, "a looping alert must not keep the program alive after 退出");
 
             app.Call("stopAudio new");
             Assert.True(newThread.Join(5000));
@@ -154,6 +155,13 @@ namespace WMWebHelper.Tests
             {
                 app.Call("UpdateIsUsed " + id + "&false");
             }
+
+            var badCount = Install("bad-count");
+            app.Call("UpdateIsUsed " + badCount + "&true");
+            app.Call("SavePrintSet " + badCount + "&80&[{\"ToType\":\"shop\",\"Times\":\"1\"},{\"ToType\":\"kitchen\",\"Times\":\"x\"}]");
+            app.Call("PrintOrder {\"order_no\":\"2017122009\",\"detail\":[]}");
+            Assert.Contains("商家小票", Documents("bad-count").Single());
+            app.Call("UpdateIsUsed " + badCount + "&false");
         }
 
         [Fact]
