@@ -144,7 +144,7 @@ namespace WMWebHelper
             {
 
                 var value = e.Arguments.FirstOrDefault(p => p.IsString)?.StringValue;
-                var printer = BLL.PrintESCBLL.Instance.GetConfig(Common.GoblaString.DBString, value);
+                var printer = BLL.PrintESCBLL.Instance.GetConfig(Common.GlobalString.DBString, value);
 
                 StringBuilder strbuilder = new StringBuilder();
                 // The reply is built as {"width":"...","data":{0}} and the {0} marker is replaced
@@ -165,7 +165,7 @@ namespace WMWebHelper
                 strbuilder.Append("\"data\":{0}");
                 strbuilder.Append("}");
 
-                var list = BLL.PrintESCBLL.Instance.GetPrinterToSetList(Common.GoblaString.DBString, value);
+                var list = BLL.PrintESCBLL.Instance.GetPrinterToSetList(Common.GlobalString.DBString, value);
                 var jsonbuilder = new StringBuilder("[");
                 // An empty list leaves the array as "[]"; the comma is written only after elements
                 // that are not last.
@@ -212,17 +212,17 @@ namespace WMWebHelper
                 foreach (var item in printernamelist)
                 {
                     allprintnamelist.Add(item.pPrinterName);
-                    if (!BLL.PrintESCBLL.Instance.CheckPrintIsExits(Common.GoblaString.DBString, item.pPrinterName))
+                    if (!BLL.PrintESCBLL.Instance.CheckPrintIsExists(Common.GlobalString.DBString, item.pPrinterName))
                     {
                         t_service_PrintMT mt = new t_service_PrintMT();
                         mt.PrintName = item.pPrinterName;
                         mt.Property = item.pPortName;
                         mt.IsUsed = "0";
-                        BLL.PrintESCBLL.Instance.InsertTemplate(Common.GoblaString.DBString, mt);
+                        BLL.PrintESCBLL.Instance.InsertTemplate(Common.GlobalString.DBString, mt);
                     }
                 }
                 //从数组中索引出正确的打印机列表
-                var list = BLL.PrintESCBLL.Instance.GetPrintList(Common.GoblaString.DBString);
+                var list = BLL.PrintESCBLL.Instance.GetPrintList(Common.GlobalString.DBString);
                 var strbuilder = new StringBuilder("[");
                 for (int i = 0; i < list.Count; i++)
                 {
@@ -284,7 +284,7 @@ namespace WMWebHelper
                         isUsed = "0";
                     }
 
-                    var isresult = BLL.PrintESCBLL.Instance.UpdateIsUsed(Common.GoblaString.DBString, printid, isUsed);
+                    var isresult = BLL.PrintESCBLL.Instance.UpdateIsUsed(Common.GlobalString.DBString, printid, isUsed);
                     // Success is reported only when exactly one row was changed.
                     if (isresult == 1)
                     {
@@ -403,11 +403,11 @@ namespace WMWebHelper
                     var jsonlist = Common.JsonUtility.Instance.JsonToObject<List<t_service_PrinterToSet>>(printnamelist);
                     // The width is saved first; the ticket settings are inserted only if that
                     // update changed at least one row.
-                    var updateresult = BLL.PrintESCBLL.Instance.UpdateWidth(Common.GoblaString.DBString, printid, width);
+                    var updateresult = BLL.PrintESCBLL.Instance.UpdateWidth(Common.GlobalString.DBString, printid, width);
                     if (updateresult > 0)
                     {
                         //然后插入一些子表
-                        var isresult = BLL.PrintESCBLL.Instance.InsertPrinterToSet(Common.GoblaString.DBString, printid, jsonlist);
+                        var isresult = BLL.PrintESCBLL.Instance.InsertPrinterToSet(Common.GlobalString.DBString, printid, jsonlist);
                         if (isresult > 0)
                         {
                             e.SetReturnValue(true);
@@ -624,7 +624,7 @@ namespace WMWebHelper
         {
             bool isSuccess = false;
             //进行POS打印 支持双USB打印
-            var printlist = BLL.PrintESCBLL.Instance.GetUsedPrintList(Common.GoblaString.DBString);
+            var printlist = BLL.PrintESCBLL.Instance.GetUsedPrintList(Common.GlobalString.DBString);
             foreach (var item in printlist)
             {
                 string width = item.width;
@@ -637,7 +637,7 @@ namespace WMWebHelper
                     {
                         try
                         {
-                            var printerToSetList = BLL.PrintESCBLL.Instance.GetPrinterToSetList(Common.GoblaString.DBString, item.id);
+                            var printerToSetList = BLL.PrintESCBLL.Instance.GetPrinterToSetList(Common.GlobalString.DBString, item.id);
                             foreach (var item2 in printerToSetList)
                             {
                                 // Times is the copy count for that ticket type; a non-numeric

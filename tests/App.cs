@@ -18,7 +18,7 @@ namespace WMWebHelper.Tests
         {
             Directory.CreateDirectory(Path.Combine(Folder, "printers"));
             Environment.SetEnvironmentVariable("WINSPOOL_DIR", Path.Combine(Folder, "printers"));
-            Common.GoblaString.DBString = "Data Source=" + Path.Combine(Folder, "test.db");
+            Common.GlobalString.DBString = "Data Source=" + Path.Combine(Folder, "test.db");
             var shown = new ManualResetEventSlim();
             Form1 form = null;
             var ui = new Thread(() =>

@@ -70,7 +70,7 @@ namespace BLL
             return list.Count > 0 ? list[0] : null;
         }
 
-        public bool CheckPrintIsExits(string db, string printName)
+        public bool CheckPrintIsExists(string db, string printName)
         {
             return QueryPrinters(db, "WHERE PrintName = @p0", printName).Count > 0;
         }

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace Common
 {
-    public static class GoblaString
+    public static class GlobalString
     {
         /// <summary>
         /// 本地数据库 (the local SQLite database), a file beside the exe.
