@@ -651,7 +651,7 @@ namespace WMWebHelper
                                     {
                                         for (int i = 0; i < times; i++)
                                         {
-                                            Common.PrintHelper.ESCPrintFront50ToShop(order);//小票类型：商家小票;纸张宽度:58mm热敏打印纸
+                                            Common.PrintHelper.ESCPrintFront58ToShop(order);//小票类型：商家小票;纸张宽度:58mm热敏打印纸
                                         }
 
                                     }
@@ -669,7 +669,7 @@ namespace WMWebHelper
                                     {
                                         for (int i = 0; i < times; i++)
                                         {
-                                            Common.PrintHelper.ESCPrintFront50ToCustomer(order);//小票类型：客户联;纸张宽度:58mm热敏打印纸
+                                            Common.PrintHelper.ESCPrintFront58ToCustomer(order);//小票类型：客户联;纸张宽度:58mm热敏打印纸
                                         }
 
                                     }
@@ -687,7 +687,7 @@ namespace WMWebHelper
                                     {
                                         for (int i = 0; i < times; i++)
                                         {
-                                            Common.PrintHelper.ESCPrintFront50ToDelivery(order);//小票类型：配送小票;纸张宽度:58mm热敏打印纸
+                                            Common.PrintHelper.ESCPrintFront58ToDelivery(order);//小票类型：配送小票;纸张宽度:58mm热敏打印纸
                                         }
 
                                     }
@@ -705,7 +705,7 @@ namespace WMWebHelper
                                     {
                                         for (int i = 0; i < times; i++)
                                         {
-                                            Common.PrintHelper.ESCPrintFront50ToKitchen(order);//小票类型：厨房小票;纸张宽度:58mm热敏打印纸
+                                            Common.PrintHelper.ESCPrintFront58ToKitchen(order);//小票类型：厨房小票;纸张宽度:58mm热敏打印纸
                                         }
                                     }
                                     else

@@ -84,10 +84,10 @@ namespace Common
             { "shop", "商家小票" }, { "customer", "客户联" }, { "delivery", "配送小票" }, { "kitchen", "厨房小票" },
         };
 
-        public static void ESCPrintFront50ToShop(Order order) { PrintTicket(order, "shop", 32); }
-        public static void ESCPrintFront50ToCustomer(Order order) { PrintTicket(order, "customer", 32); }
-        public static void ESCPrintFront50ToDelivery(Order order) { PrintTicket(order, "delivery", 32); }
-        public static void ESCPrintFront50ToKitchen(Order order) { PrintTicket(order, "kitchen", 32); }
+        public static void ESCPrintFront58ToShop(Order order) { PrintTicket(order, "shop", 32); }
+        public static void ESCPrintFront58ToCustomer(Order order) { PrintTicket(order, "customer", 32); }
+        public static void ESCPrintFront58ToDelivery(Order order) { PrintTicket(order, "delivery", 32); }
+        public static void ESCPrintFront58ToKitchen(Order order) { PrintTicket(order, "kitchen", 32); }
         public static void ESCPrintFront80ToShop(Order order) { PrintTicket(order, "shop", 48); }
         public static void ESCPrintFront80ToCustomer(Order order) { PrintTicket(order, "customer", 48); }
         public static void ESCPrintFront80ToDelivery(Order order) { PrintTicket(order, "delivery", 48); }
