@@ -172,11 +172,11 @@ namespace WMWebHelper
                 for (int i = 0; i < list.Count; i++)
                 {
                     jsonbuilder.Append("{");
-                    var matemode = list[i];
-                    jsonbuilder.Append(string.Format("\"id\":\"{0}\",", matemode.id));
-                    jsonbuilder.Append(string.Format("\"printerID\":\"{0}\",", matemode.printerID));
-                    jsonbuilder.Append(string.Format("\"ToType\":\"{0}\",", matemode.ToType));
-                    jsonbuilder.Append(string.Format("\"Times\":\"{0}\"", matemode.Times));
+                    var printerToSet = list[i];
+                    jsonbuilder.Append(string.Format("\"id\":\"{0}\",", printerToSet.id));
+                    jsonbuilder.Append(string.Format("\"printerID\":\"{0}\",", printerToSet.printerID));
+                    jsonbuilder.Append(string.Format("\"ToType\":\"{0}\",", printerToSet.ToType));
+                    jsonbuilder.Append(string.Format("\"Times\":\"{0}\"", printerToSet.Times));
                     if (i == (list.Count - 1))
                     {
                         jsonbuilder.Append("}");
@@ -208,8 +208,8 @@ namespace WMWebHelper
                 List<string> allprintnamelist = new List<string>();
                 // Printers installed on this machine but not yet stored are inserted first,
                 // switched off ("0"), so the list read next always contains them.
-                var printernamelist = Common.PrintHelper.GetEnumPrinters2();
-                foreach (var item in printernamelist)
+                var printerinfolist = Common.PrintHelper.GetEnumPrinters2();
+                foreach (var item in printerinfolist)
                 {
                     allprintnamelist.Add(item.pPrinterName);
                     if (!BLL.PrintESCBLL.Instance.CheckPrintIsExists(Common.GlobalString.DBString, item.pPrinterName))
@@ -226,10 +226,10 @@ namespace WMWebHelper
                 var strbuilder = new StringBuilder("[");
                 for (int i = 0; i < list.Count; i++)
                 {
-                    var matemode = list[i];
+                    var printer = list[i];
                     // Stored printers that are no longer installed stay in the table but are left
                     // out of the reply.
-                    if (allprintnamelist.Contains(matemode.PrintName))
+                    if (allprintnamelist.Contains(printer.PrintName))
                     {
                         // Length greater than one means at least one object follows the opening
                         // bracket, so a separating comma is needed.
@@ -238,12 +238,12 @@ namespace WMWebHelper
                             strbuilder.Append(",");
                         }
                         strbuilder.Append("{");
-                        strbuilder.Append(string.Format("\"printerId\":\"{0}\",", matemode.id));
-                        strbuilder.Append(string.Format("\"printerName\":\"{0}\",", matemode.PrintName));
-                        strbuilder.Append(string.Format("\"printerType\":\"端口:{0}\",", matemode.Property));
+                        strbuilder.Append(string.Format("\"printerId\":\"{0}\",", printer.id));
+                        strbuilder.Append(string.Format("\"printerName\":\"{0}\",", printer.PrintName));
+                        strbuilder.Append(string.Format("\"printerType\":\"端口:{0}\",", printer.Property));
                         // "checked" is sent as a literal value for the page's switch; any stored
                         // state other than "1" shows as off.
-                        if (matemode.IsUsed == "1")
+                        if (printer.IsUsed == "1")
                         {
                             strbuilder.Append("\"isOpen\":\"checked\"");
                         }
@@ -338,7 +338,6 @@ namespace WMWebHelper
                     }
                     else
                     {
-                        var baseDir = Application.ExecutablePath;
                         RegistryKey R_local = Microsoft.Win32.Registry.LocalMachine;
                         RegistryKey R_run = R_local.CreateSubKey(@"Software\Microsoft\Windows\CurrentVersion\Run");
                         // Passing false means removing an entry that does not exist does not
@@ -366,10 +365,10 @@ namespace WMWebHelper
                     RegistryKey R_run = R_local.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run");
                     // When the key or the entry is absent GetValue or the ToString call throws,
                     // and the catch reports "-1" as not enabled.
-                    var redFile = R_run.GetValue("WMWebHelper");
+                    var runValue = R_run.GetValue("WMWebHelper");
                     R_run.Close();
-                    var redFiledata = redFile.ToString().ToLower();
-                    if (redFiledata != "false")
+                    var runValueText = runValue.ToString().ToLower();
+                    if (runValueText != "false")
                     {
                         e.SetReturnValue("1");
                     }
@@ -398,9 +397,9 @@ namespace WMWebHelper
                 {
                     var printid = tempStr[0];
                     var width = tempStr[1];
-                    var printnamelist = tempStr[2];
+                    var printsetjson = tempStr[2];
                     //先要修改打印机的打印宽度
-                    var jsonlist = Common.JsonUtility.Instance.JsonToObject<List<t_service_PrinterToSet>>(printnamelist);
+                    var jsonlist = Common.JsonUtility.Instance.JsonToObject<List<t_service_PrinterToSet>>(printsetjson);
                     // The width is saved first; the ticket settings are inserted only if that
                     // update changed at least one row.
                     var updateresult = BLL.PrintESCBLL.Instance.UpdateWidth(Common.GlobalString.DBString, printid, width);
